@@ -1,10 +1,75 @@
 using System.IO;
+using System.Linq;
+using System.Threading;
 using Xunit;
 
 namespace ixroFen.Tests
 {
     public class BiosUpdateTests
     {
+        // A temporary current directory holding the stand-in utility and the image bios.V01.
+        static TempCurrentDirectory NewUtilityDirectory()
+        {
+            TempCurrentDirectory oDirectory = new TempCurrentDirectory();
+            File.Copy(TempCurrentDirectory.StubPath("afuwinx64.exe"), oDirectory.LibraryPath("afuwinx64.exe"));
+            File.WriteAllBytes("bios.V01", new byte[1000]);
+            return oDirectory;
+        }
+
+        // Updates from bios.V01 and polls the progress until it is complete; returns the
+        // utility's first line.
+        static string UpdateToCompletion(TempCurrentDirectory oDirectory)
+        {
+            CUpgradeLibrary oLibrary = new CUpgradeLibrary();
+            string sOutfilePath = oDirectory.LibraryPath("outfile.txt");
+            string sFirstLine = null;
+            string sProgress = "";
+
+            Assert.Equal(1, oLibrary.gibbonBiosUpdate("bios.V01"));
+
+            for (int i = 0; (i < 100) && (sProgress != " Upgrade complete!"); i++)
+            {
+                Thread.Sleep(100);
+
+                if ((sFirstLine == null) && File.Exists(sOutfilePath))
+                    sFirstLine = File.ReadLines(sOutfilePath).FirstOrDefault();
+
+                sProgress = oLibrary.gibbonBiosUpdateProgress();
+            }
+
+            Assert.Equal(" Upgrade complete!", sProgress);
+            return sFirstLine;
+        }
+
+        [Fact]
+        public void BiosUpdateRunsTheUtilityWithTheDefaultArguments()
+        {
+            using (TempCurrentDirectory oDirectory = NewUtilityDirectory())
+            {
+                Assert.Equal("Image bios.V01 options /p /b /n /l", UpdateToCompletion(oDirectory));
+                Assert.Equal(new[] { "[BiosUpdate]", "Argument=/p /b /n /l" }, File.ReadAllLines(oDirectory.LibraryPath("Argument.ini")));
+            }
+        }
+
+        [Fact]
+        public void BiosUpdateChecksTheImageAndTheStoredArguments()
+        {
+            using (TempCurrentDirectory oDirectory = NewUtilityDirectory())
+            {
+                string sArgumentPath = oDirectory.LibraryPath("Argument.ini");
+
+                Assert.Equal(0, new CUpgradeLibrary().gibbonBiosUpdate("bios.bin"));
+                Assert.False(File.Exists(sArgumentPath));
+
+                File.WriteAllLines(sArgumentPath, new[] { "[BiosUpdate]", "Argument=" });
+                Assert.Equal("Image bios.V01 options /p /b /n /l", UpdateToCompletion(oDirectory));
+                Assert.Equal(new[] { "[BiosUpdate]", "Argument=/p /b /n /l" }, File.ReadAllLines(sArgumentPath));
+
+                File.WriteAllLines(sArgumentPath, new[] { "[BiosUpdate]", "Argument=/p /k" });
+                Assert.Equal("Image bios.V01 options /p /k", UpdateToCompletion(oDirectory));
+            }
+        }
+
         [Fact]
         public void ProgressReportsTheLastLineOfOutfile()
         {
