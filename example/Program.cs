@@ -3,7 +3,8 @@ using System.Threading;
 
 namespace ixroFen
 {
-    // Does the calling tool's part: updates the BIOS from args[0] and reports its progress.
+    // Does the calling tool's part: updates the BIOS from args[0], reporting its progress,
+    // then the EC from args[1].
     class Program
     {
         static void Main(string[] args)
@@ -23,6 +24,8 @@ namespace ixroFen
                 if (sProgress == " Upgrade complete!")
                     break;
             }
+
+            Console.WriteLine("gibbonEcUpdate: " + oLibrary.gibbonEcUpdate(args[1]));
         }
     }
 }

@@ -7,17 +7,8 @@ namespace ixroFen.Tests
 {
     public class BiosUpdateTests
     {
-        // A temporary current directory holding the stand-in utility and the image bios.V01.
-        static TempCurrentDirectory NewUtilityDirectory()
-        {
-            TempCurrentDirectory oDirectory = new TempCurrentDirectory();
-            File.Copy(TempCurrentDirectory.StubPath("afuwinx64.exe"), oDirectory.LibraryPath("afuwinx64.exe"));
-            File.WriteAllBytes("bios.V01", new byte[1000]);
-            return oDirectory;
-        }
-
-        // Updates from bios.V01 and polls the progress until it is complete; returns the
-        // utility's first line.
+        // Updates from an image bios.V01 and polls the progress until it is complete; returns
+        // the utility's first line.
         static string UpdateToCompletion(TempCurrentDirectory oDirectory)
         {
             CUpgradeLibrary oLibrary = new CUpgradeLibrary();
@@ -25,6 +16,7 @@ namespace ixroFen.Tests
             string sFirstLine = null;
             string sProgress = "";
 
+            File.WriteAllBytes("bios.V01", new byte[1000]);
             Assert.Equal(1, oLibrary.gibbonBiosUpdate("bios.V01"));
 
             for (int i = 0; (i < 100) && (sProgress != " Upgrade complete!"); i++)
@@ -44,7 +36,7 @@ namespace ixroFen.Tests
         [Fact]
         public void BiosUpdateRunsTheUtilityWithTheDefaultArguments()
         {
-            using (TempCurrentDirectory oDirectory = NewUtilityDirectory())
+            using (TempCurrentDirectory oDirectory = new TempCurrentDirectory())
             {
                 Assert.Equal("Image bios.V01 options /p /b /n /l", UpdateToCompletion(oDirectory));
                 Assert.Equal(new[] { "[BiosUpdate]", "Argument=/p /b /n /l" }, File.ReadAllLines(oDirectory.LibraryPath("Argument.ini")));
@@ -54,7 +46,7 @@ namespace ixroFen.Tests
         [Fact]
         public void BiosUpdateChecksTheImageAndTheStoredArguments()
         {
-            using (TempCurrentDirectory oDirectory = NewUtilityDirectory())
+            using (TempCurrentDirectory oDirectory = new TempCurrentDirectory())
             {
                 string sArgumentPath = oDirectory.LibraryPath("Argument.ini");
 
