@@ -29,8 +29,9 @@ namespace ixroFen
             int iFormatNumberIndex = sUpgradeFileAndPath.LastIndexOf(".");
             // Only the first character after the last dot is checked, so any extension starting
             // with "v" or "V" is accepted. A path with no dot makes the index -1, so the first
-            // character of the whole path is tested instead.
-            string sBiosFormatNumber = sUpgradeFileAndPath.Substring((iFormatNumberIndex + 1), 1);
+            // character of the whole path is tested instead. An empty path or one ending in a dot
+            // has no such character and is refused.
+            string sBiosFormatNumber = ((iFormatNumberIndex + 1) < sUpgradeFileAndPath.Length) ? sUpgradeFileAndPath.Substring((iFormatNumberIndex + 1), 1) : "";
 
             // Has bios file selected , start to update bios.
             // Bios file not selected. return 0.
@@ -69,7 +70,13 @@ namespace ixroFen
                 p.StartInfo.RedirectStandardOutput = true;
                 p.StartInfo.RedirectStandardError = true;
                 p.StartInfo.CreateNoWindow = true;
+                // Dispose once it has exited.
+                p.EnableRaisingEvents = true;
+                p.Exited += (oSender, oArgs) => p.Dispose();
                 p.Start();
+                // Read and drop its output so that a full pipe never stalls it.
+                p.BeginOutputReadLine();
+                p.BeginErrorReadLine();
 
                 // Success only means the utility was started; this method does not wait for it to
                 // exit, so progress must be polled through gibbonBiosUpdateProgress.
@@ -181,7 +188,11 @@ namespace ixroFen
             p.StartInfo.RedirectStandardOutput = true;
             p.StartInfo.RedirectStandardError = true;
             p.StartInfo.CreateNoWindow = true;
+            p.EnableRaisingEvents = true;
+            p.Exited += (oSender, oArgs) => p.Dispose();
             p.Start();
+            p.BeginOutputReadLine();
+            p.BeginErrorReadLine();
         }
 
         public int gibbonEcUpdate(string sUpgradeFileAndPath)

@@ -40,6 +40,11 @@ namespace ixroFen.Tests
             {
                 Assert.Equal("Image bios.V01 options /p /b /n /l", UpdateToCompletion(oDirectory));
                 Assert.Equal(new[] { "[BiosUpdate]", "Argument=/p /b /n /l" }, File.ReadAllLines(oDirectory.LibraryPath("Argument.ini")));
+
+                // A utility that writes more to its console than a pipe holds must not stall.
+                string sUtilityPath = oDirectory.LibraryPath("afuwinx64.exe");
+                File.WriteAllText(sUtilityPath, "#!/bin/sh\nhead -c 100000 /dev/zero\n" + File.ReadAllText(sUtilityPath));
+                Assert.Equal("Image bios.V01 options /p /b /n /l", UpdateToCompletion(oDirectory));
             }
         }
 
@@ -51,6 +56,7 @@ namespace ixroFen.Tests
                 string sArgumentPath = oDirectory.LibraryPath("Argument.ini");
 
                 Assert.Equal(0, new CUpgradeLibrary().gibbonBiosUpdate("bios.bin"));
+                Assert.Equal(0, new CUpgradeLibrary().gibbonBiosUpdate("bios."));
                 Assert.False(File.Exists(sArgumentPath));
 
                 File.WriteAllLines(sArgumentPath, new[] { "[BiosUpdate]", "Argument=" });
