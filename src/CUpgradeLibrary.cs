@@ -15,8 +15,6 @@ namespace ixroFen
     {
         // Storage progress percent index.
         int iPercentIndex;
-        // Storage returning percent value.
-        string sReplaceContent;
 
         public int gibbonBiosUpdate(string sUpgradeFileAndPath)
         {
@@ -139,8 +137,7 @@ namespace ixroFen
                                 else
                                 {
                                     // Return text is "xx%".
-                                    sReplaceContent = sReadUpdateProgress.Replace("%%", "%");
-                                    return (sReplaceContent);
+                                    return (sReadUpdateProgress.Replace("%%", "%"));
                                 }
                             }
                              
